@@ -1,0 +1,116 @@
+using System;
+
+namespace GarvoVo.RaltaLor.CDHashes
+{
+    /// <summary>
+    /// A CD checksum calculation implementation based on the variation used for Soul Reaver version 2.20010717.
+    /// </summary>
+    public class SoulReaver220010717Hash : CDHash
+    {
+        /// <summary>
+        /// Creates a new instance of the <see cref="SoulReaver220010717Hash" /> class.
+        /// </summary>
+        public SoulReaver220010717Hash() : base() { }
+
+        /// <summary>
+        /// Gets the checksum bytes for the specified input, using Soul Reaver 2.2.10717 hashing logic.
+        /// </summary>
+        /// <param name="input">A string containing the raw text to hash.</param>
+        /// <param name="hashRawText">If <c>true</c>, interprets the text as raw; otherwise, interprets as a file path.</param>
+        /// <returns>An array of bytes corresponding to Soul Reaver 2.2.10717's checksum.</returns>
+        public override byte[] GetHashBytes(string input, bool hashRawText)
+        {
+            char[] input_chars, output_chars;
+            UInt32 tmp_shift_bits, tmp_current_char, tmp_current_char_shift, crc_array, append, output_crc, crc_shift_one, crc_shift_five;
+            // The extension index (0 to 7) ends up in the low bits of the result; unknown
+            // extensions and raw text count as "drm", index 0.
+            int index_in_extensions = -1; // extension to append
+
+            string input2 = input;
+            if (hashRawText)
+            {
+                // Do not modify raw input
+                index_in_extensions = 0; // append drm
+            }
+            else // hash a path
+            {
+                string ext = input2.Substring(input2.LastIndexOf('.') + 1).ToLower();
+                int i = 0;
+                string[] extensions = new string[] {
+                    "drm", "vrm", "raw", "mus", "sam",
+                    "smf", "snf", "str" };
+                for (i = 0; i < extensions.Length; i++)
+                {
+                    if (ext.Equals(extensions[i]))
+                    {
+                        index_in_extensions = i;
+                        break;
+                    }
+                }
+                if (index_in_extensions == -1)
+                {
+                    index_in_extensions = 0; // append drm
+                }
+                else
+                {
+                    // A recognised extension, dot included, is removed before hashing; an unknown
+                    // one stays in the text that gets hashed.
+                    input2 = input2.Substring(0, input2.LastIndexOf('.'));
+                }
+            }
+            input_chars = input2.ToCharArray();
+            tmp_shift_bits = 0;
+            tmp_current_char = 0;
+            tmp_current_char_shift = 0;
+            crc_shift_one = 0;
+            crc_shift_five = 0;
+            crc_array = 0;
+            append = (UInt32)index_in_extensions;
+            output_crc = 0;
+
+            // The characters are reversed, so hashing starts from the last one.
+            output_chars = new char[input_chars.Length];
+            for (int i = 0; i < input_chars.Length; i++)
+            {
+                output_chars[input_chars.GetUpperBound(0) - i] = input_chars[i];
+            }
+            input_chars = output_chars;
+            foreach (char c in input_chars)
+            {
+                tmp_current_char = (UInt32)c;
+                // This value is overwritten further down before it is read.
+                tmp_current_char_shift = (UInt32)(tmp_current_char - 'a');
+
+                if (tmp_current_char >= 'a' && tmp_current_char <= 'z')
+                {
+                    // Lowercase letters are turned to uppercase by subtracting 0x20.
+                    tmp_current_char = tmp_current_char - ' ';
+                }
+                // The shift works out to 7*k+3 for k from 0 to 3, giving 3, 10, 17 and 24, so four
+                // characters fill 7-bit lanes above the 3 extension bits. After the fourth
+                // character, k resets to 0.
+                tmp_shift_bits = (UInt32)((crc_shift_one << 3) - crc_shift_one) + 3;
+                tmp_current_char = (UInt32)(tmp_current_char - 26);
+                crc_shift_one++;
+                // With a 24-bit shift, only the low 8 bits of the character survive. Bits pushed
+                // past bit 31 are lost.
+                tmp_current_char <<= (int)tmp_shift_bits;
+                if (crc_shift_one < 4)
+                {
+                    tmp_current_char_shift = 1;
+                }
+                else
+                {
+                    tmp_current_char_shift = 0;
+                }
+                crc_array ^= (tmp_current_char);
+                if (tmp_current_char_shift == 0)
+                {
+                    crc_shift_one = 0;
+                }
+            }
+            output_crc = append | crc_array;
+            return UIntToByteArray(output_crc);
+        }
+    }
+}

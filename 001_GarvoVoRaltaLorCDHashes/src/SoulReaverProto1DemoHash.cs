@@ -1,0 +1,61 @@
+using System;
+using System.Text;
+
+namespace GarvoVo.RaltaLor.CDHashes
+{
+    /// <summary>
+    /// A CD checksum calculation implementation based on the variation used for the first Soul Reaver prototype demo, September 1998.
+    /// </summary>
+    public class SoulReaverProto1DemoHash : CDHash
+    {
+        /// <summary>
+        /// Creates a new instance of the <see cref="SoulReaverProto1DemoHash" /> class.
+        /// </summary>
+        public SoulReaverProto1DemoHash() : base() { }
+
+        /// <summary>
+        /// Gets the checksum bytes for the specified input, using Soul Reaver Prototype 1 Demo hashing logic.
+        /// </summary>
+        /// <param name="input">A string containing the raw text to hash.</param>
+        /// <param name="hashRawText">If <c>true</c>, interprets the text as raw; otherwise, interprets as a file path.</param>
+        /// <returns>An array of bytes corresponding to Soul Reaver Prototype 1 Demo's checksum.</returns>
+        public override byte[] GetHashBytes(string input, bool hashRawText)
+        {
+            int i = 0;
+            UInt32 tmp;
+            UInt32 tmp3 = 0;
+            UInt32 tmp4 = 0;
+            UInt32 count = 0;
+            // Non-ASCII characters are encoded as '?'. All characters are hashed, with no handling
+            // for extensions or backslashes.
+            byte[] characters = System.Text.Encoding.ASCII.GetBytes(input);
+
+            for (i = 0; i < characters.Length; i++)
+            {
+                UInt32 currentChar = (UInt32)characters[i];
+                // Adding 0xFF9F modulo 0x10000 subtracts 'a', so tmp < 26 holds only for lowercase
+                // letters, which are then folded to uppercase.
+                tmp = (currentChar + 0xFF9F) & 0xFFFF;
+                UInt32 tmp2_ = currentChar;
+                if (tmp < 26)
+                {
+                    tmp2_ = (currentChar & 0xFFFFFFDF);
+                }
+                tmp = (tmp2_) & 0xFF;
+                UInt32 tmp5 = (UInt32)((Int32)tmp * (Int32)count);
+                tmp3 += tmp;
+                count++;
+                UInt32 tmp6 = tmp5;
+                tmp4 ^= (tmp6);
+            }
+
+            // count is placed at bit 24 and the sum at bit 12, and the xor is ORed in without any
+            // shift; overflowing fields overlap.
+            tmp = (UInt32)(count << 24);
+            UInt32 tmp7 = (UInt32)(tmp3 << 12);
+            tmp |= tmp7;
+            tmp |= tmp4;
+            return UIntToByteArray(tmp);
+        }
+    }
+}
