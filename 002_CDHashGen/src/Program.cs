@@ -22,7 +22,7 @@ namespace CDHashGen
 				DisplayHelpMessage();
 				Environment.Exit(1);
 			}
-			HashType h = HashType.Unknown;
+			HashType h = HashType.Undefined;
 			string inputPath = "";
 			string matchPath = "";
 			string outputPath = "";
@@ -47,7 +47,7 @@ namespace CDHashGen
 						{
 							// A flag given as the last argument makes args[i + 1] throw
 							// IndexOutOfRangeException, which the catch turns into exit code 3. An
-							// unrecognised name leaves h as Unknown, and the check after the loop
+							// unrecognised name leaves h as Undefined, and the check after the loop
 							// reports that instead.
 							t = args[i + 1];
 							t = t.ToLower().Trim();
@@ -154,7 +154,7 @@ namespace CDHashGen
 
 			// Checked after the loop, so a help flag can never show help on its own: a hash type
 			// has to be given first.
-			if (h == HashType.Unknown)
+			if (h == HashType.Undefined)
 			{
 				DisplayHelpMessage();
 				ExitWithError("A hash type was not specified", 1);
@@ -289,7 +289,7 @@ namespace CDHashGen
 
 			foreach (string s in cleanDeclaredPaths)
 			{
-				GetHash(thisCDHash, s, matchListHashes, outputPath, separator, hexOutput, base64Output, bigEndian);
+				GetHash(thisCDHash, s, matchListHashes, outputPath, separator, hexOutput, base64Output, bigEndian, rawTextHash);
 			}
 			if (inputPath != "")
 			{
@@ -326,7 +326,7 @@ namespace CDHashGen
 					}
 					for (int i = 0; i < linesReadThisTime; i++)
 					{
-						GetHash(thisCDHash, lineBuffer[i], matchListHashes, outputPath, separator, hexOutput, base64Output, bigEndian);
+						GetHash(thisCDHash, lineBuffer[i], matchListHashes, outputPath, separator, hexOutput, base64Output, bigEndian, rawTextHash);
 					}
 					if (inputStreamReader.EndOfStream)
 					{
@@ -344,10 +344,10 @@ namespace CDHashGen
 		/// "hash&lt;sep&gt;text&lt;sep&gt;[base64&lt;sep&gt;]", with a separator after every field.
 		/// An empty match list lets every string through.
 		/// </summary>
-		protected static void GetHash(CDHash h, string inputString, string[] matchList, string outputPath, string separator, bool hexOutput, bool base64Output, bool bigEndian)
+		protected static void GetHash(CDHash h, string inputString, string[] matchList, string outputPath, string separator, bool hexOutput, bool base64Output, bool bigEndian, bool hashRawText)
 		{
 			StringBuilder outputString = new StringBuilder();
-			byte[] rawBytes = h.GetHashBytes(inputString, bigEndian);
+			byte[] rawBytes = h.GetHashBytes(inputString, bigEndian, hashRawText);
 			string hashString = HexConverter.ByteArrayToHexString(rawBytes);
 			bool matchFound = false;
 			if (matchList.Length > 0)
