@@ -25,13 +25,13 @@ namespace GarvoVo.RaltaLor.CDHashes
         public virtual byte[] GetHashBytes(string input, bool bigEndian, bool hashRawText)
         {
             // The two-argument overload produces the checksum in big-endian order; byte swapping
-            // happens only when bigEndian is true, so a false value hands back that order
+            // happens only when bigEndian is false, so a true value hands back that order
             // unchanged.
             byte[] hashBytes = GetHashBytes(input, hashRawText);
-            if (bigEndian)
+            if (!bigEndian)
             {
-                // The swap reverses the four bytes, so a checksum of 0x11223344 goes from 11 22 33
-                // 44 to 44 33 22 11.
+                // The swap reverses the four bytes into little-endian order, so a checksum of
+                // 0x11223344 goes from 11 22 33 44 to 44 33 22 11.
                 hashBytes = EndianConverter.SwapBytes(hashBytes, ByteSwapMode.LittleAndBigEndian);
             }
             return hashBytes;

@@ -34,7 +34,7 @@ namespace GarvoVo.RaltaLor.CDHashes
             }
             else // hash a path
             {
-                string ext = input2.Substring(input2.LastIndexOf('.') + 1).ToLower();
+                string ext = input2.Contains(".") ? input2.Substring(input2.LastIndexOf('.') + 1).ToLower() : "";
                 int i = 0;
                 string[] extensions = new string[] {
                     "drm", "vrm", "raw", "mus", "sam",

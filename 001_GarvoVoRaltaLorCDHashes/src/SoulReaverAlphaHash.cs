@@ -36,7 +36,7 @@ namespace GarvoVo.RaltaLor.CDHashes
             }
             else
             {
-                string ext = input2.Substring(input2.LastIndexOf('.') + 1).ToLower();
+                string ext = input2.Contains(".") ? input2.Substring(input2.LastIndexOf('.') + 1).ToLower() : "";
                 string[] extensions = { "drm", "crm", "tim", "smp", "snd", "smf", "snf" };
                 for (i = 0; i < extensions.Length; i++)
                 {

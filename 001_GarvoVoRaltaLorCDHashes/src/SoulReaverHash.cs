@@ -30,7 +30,7 @@ namespace GarvoVo.RaltaLor.CDHashes
             }
             else
             {
-                string ext = input2.Substring(input2.LastIndexOf('.') + 1).ToLower();
+                string ext = input2.Contains(".") ? input2.Substring(input2.LastIndexOf('.') + 1).ToLower() : "";
                 // Both "drm" and "pcm" map to index 0, so the two extensions give the same low
                 // bits.
                 System.Collections.Hashtable ext_ht = new System.Collections.Hashtable();

@@ -20,7 +20,7 @@ namespace CDHashGen.Tests
         public void EachClassGivesItsChecksum(Type hashClass, string input, string expected)
         {
             CDHash hash = (CDHash)Activator.CreateInstance(hashClass);
-            Assert.Equal(expected, Convert.ToHexString(hash.GetHashBytes(input, false, false)));
+            Assert.Equal(expected, Convert.ToHexString(hash.GetHashBytes(input, true, false)));
         }
     }
 }

@@ -69,14 +69,14 @@ namespace CDHashGen.Tests
         public void InputFileLinesAreTrimmedAndHashed()
         {
             string input = Write("in.txt", "ABCD  \r\n123456789\n");
-            Assert.Equal(new[] { "44434241\tABCD\t", "0C04043D\t123456789\t" }, Run("-t", "bo", "-i", input).Lines);
+            Assert.Equal(new[] { "41424344\tABCD\t", "3D04040C\t123456789\t" }, Run("-t", "bo", "-i", input).Lines);
         }
 
         [Fact]
         public void MatchListKeepsOnlyListedHashes()
         {
-            string match = Write("match.txt", "0c04043d\r\n\r\n");
-            Assert.Equal(new[] { "0C04043D\t123456789\t" }, Run("-t", "bo", "-m", match, "ABCD", "123456789").Lines);
+            string match = Write("match.txt", "3d04040c\r\n\r\n");
+            Assert.Equal(new[] { "3D04040C\t123456789\t" }, Run("-t", "bo", "-m", match, "ABCD", "123456789").Lines);
         }
 
         [Fact]
@@ -85,29 +85,29 @@ namespace CDHashGen.Tests
             string output = Path.Combine(dir, "out.txt");
             Assert.Equal(0, Run("-t", "bo", "-o", output, "ABCD").Code);
             Assert.Equal(5, Run("-t", "bo", "-o", output, "ABCD").Code);
-            Assert.Equal(new[] { "44434241\tABCD\t" }, File.ReadAllLines(output));
+            Assert.Equal(new[] { "41424344\tABCD\t" }, File.ReadAllLines(output));
             Run("-t", "bo", "-o", output, "--append", "123456789");
-            Assert.Equal(new[] { "44434241\tABCD\t", "0C04043D\t123456789\t" }, File.ReadAllLines(output));
+            Assert.Equal(new[] { "41424344\tABCD\t", "3D04040C\t123456789\t" }, File.ReadAllLines(output));
             Run("-t", "bo", "-o", output, "--overwrite", "123456789");
-            Assert.Equal(new[] { "0C04043D\t123456789\t" }, File.ReadAllLines(output));
+            Assert.Equal(new[] { "3D04040C\t123456789\t" }, File.ReadAllLines(output));
         }
 
         [Fact]
         public void SeparatorIsUsedBetweenFields()
         {
-            Assert.Equal(new[] { "0C04043D,123456789," }, Run("-t", "bo", "-s", ",", "123456789").Lines);
+            Assert.Equal(new[] { "3D04040C,123456789," }, Run("-t", "bo", "-s", ",", "123456789").Lines);
         }
 
         [Fact]
         public void Base64ColumnHoldsTheHashBytes()
         {
-            Assert.Equal(new[] { "0C04043D\t123456789\tDAQEPQ==\t" }, Run("-t", "bo", "--base64", "123456789").Lines);
+            Assert.Equal(new[] { "3D04040C\t123456789\tPQQEDA==\t" }, Run("-t", "bo", "--base64", "123456789").Lines);
         }
 
         [Fact]
         public void BigEndianSwapsTheHashBytes()
         {
-            Assert.Equal(new[] { "3D04040C\t123456789\t" }, Run("-t", "bo", "--big-endian", "123456789").Lines);
+            Assert.Equal(new[] { "0C04043D\t123456789\t" }, Run("-t", "bo", "--big-endian", "123456789").Lines);
         }
 
         [Fact]
