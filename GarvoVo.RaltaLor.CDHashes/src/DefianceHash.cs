@@ -27,19 +27,11 @@ namespace GarvoVo.RaltaLor.CDHashes
             UInt32 crc = UInt32.MaxValue;
             UInt32 sign;
             UInt32 tmp2 = 0;
-            // Both i and len are written to but never read by the CRC itself. On empty input the
-            // upper bound is -1, which wraps to UInt32.MaxValue.
-            UInt32 i = (UInt32)(chars.GetUpperBound(0));
-            UInt32 len = i;
             UInt32 POLY = 0x04C11DB7;
             UInt32 TOPBIT = 0x80000000;
-            UInt32 MASK = 0xFFFFFFFF;
-            UInt32 count = 0;
             foreach (char c in chars)
             {
                 tmp2 = (UInt32)c;
-                i = len - 1;
-                count++;
                 // Each character is xored into the top byte, as the MSB-first form requires. Only
                 // the low 8 bits of the character survive the shift left by 24.
                 tmp2 <<= 24;
@@ -55,7 +47,6 @@ namespace GarvoVo.RaltaLor.CDHashes
                         crc = tmp;
                     }
                 }
-                len = i;
             }
 
             ret = ~crc;

@@ -21,7 +21,7 @@ namespace GarvoVo.RaltaLor.CDHashes
         public override byte[] GetHashBytes(string input, bool hashRawText)
         {
             char[] input_chars, output_chars;
-            UInt32 tmp_shift_bits, tmp_current_char, tmp_current_char_shift, crc_array, append, output_crc, crc_shift_one, crc_shift_five;
+            UInt32 tmp_shift_bits, tmp_current_char, tmp_current_char_shift, crc_array, append, output_crc, crc_shift_one;
             // The extension index (0 to 7) ends up in the low bits of the result; unknown
             // extensions and raw text count as "drm", index 0.
             int index_in_extensions = -1; // extension to append
@@ -63,7 +63,6 @@ namespace GarvoVo.RaltaLor.CDHashes
             tmp_current_char = 0;
             tmp_current_char_shift = 0;
             crc_shift_one = 0;
-            crc_shift_five = 0;
             crc_array = 0;
             append = (UInt32)index_in_extensions;
             output_crc = 0;
@@ -78,8 +77,6 @@ namespace GarvoVo.RaltaLor.CDHashes
             foreach (char c in input_chars)
             {
                 tmp_current_char = (UInt32)c;
-                tmp_current_char_shift = (UInt32)(tmp_current_char - 'a');
-
                 if (tmp_current_char >= 'a' && tmp_current_char <= 'z')
                 {
                     // Lowercase letters are turned to uppercase by subtracting 0x20.

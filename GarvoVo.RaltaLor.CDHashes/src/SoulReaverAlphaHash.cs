@@ -27,7 +27,6 @@ namespace GarvoVo.RaltaLor.CDHashes
             UInt32 ret = 0, tmp;
             UInt32 l;
             UInt32 plus = 0;
-            UInt32 chars = 0;
             // Raw text hashes every character. A recognised path extension skips the last four
             // characters, meaning the dot and the three letters.
             if (hashRawText)
@@ -78,7 +77,6 @@ namespace GarvoVo.RaltaLor.CDHashes
                 total += (int)l;
                 count++;
                 ret ^= (tmp);
-                chars++;
                 i--;
             }
             l = (UInt32)(count * 0x8000000);

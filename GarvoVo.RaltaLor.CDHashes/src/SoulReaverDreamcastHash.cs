@@ -70,7 +70,6 @@ namespace GarvoVo.RaltaLor.CDHashes
             string input2 = input;
             UInt32 A = 0;
             Int32 i = 0;
-            Int32 total = 0;
             Int32 tmp2 = 0;
             UInt32 ret = 0;
             UInt32 l, j;

@@ -21,7 +21,7 @@ namespace GarvoVo.RaltaLor.CDHashes
         public override byte[] GetHashBytes(string input, bool hashRawText)
         {
             string input2 = input;
-            UInt32 count = 0, tmp2, tmp;
+            UInt32 count = 0, tmp;
             int i = 0, total = 0, plus = 0;
             UInt32 ret = 0;
             if (hashRawText)
