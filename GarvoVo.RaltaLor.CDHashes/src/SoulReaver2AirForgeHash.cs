@@ -17,7 +17,7 @@ namespace GarvoVo.RaltaLor.CDHashes {
         /// <param name="hashRawText">If <c>true</c>, interprets the text as raw; otherwise, interprets as a file path.</param>
         /// <returns>An array of bytes corresponding to Air Forge's checksum.</returns>
         public override byte[] GetHashBytes(string input, bool hashRawText) {
-            UInt32 a, tmp2, tmp4, tmp10, State = 0, CurrentIteration = 0, Signature = 0, total = 0, ret;
+            UInt32 a, tmp2, tmp10, State = 0, CurrentIteration = 0, Signature = 0, total = 0, ret;
 
             string input2 = input;
             UInt32 len = (UInt32)(input2.Length);
@@ -69,13 +69,12 @@ namespace GarvoVo.RaltaLor.CDHashes {
                 // State survives in the packed result.
                 if (input2[i] != 0x5C) // ascii '\'
                 {
-                    tmp4 = 4294967263; // ~0x20, clears the lowercase bit
                     a = input2[i];
                     while (true)
                     {
                         if (a - 0x61 < 26)
                         {
-                            a &= tmp4;
+                            a &= 0xFFFFFFDF; // ~0x20, clears the lowercase bit
                         }
                         // The offset character is shifted into the top byte and back down. This
                         // keeps the low 8 bits and carries over bit 31.

@@ -73,16 +73,15 @@ namespace GarvoVo.RaltaLor.CDHashes
                 l &= 0xFF;
                 // The first character processed, the last in the string, is weighted by 0, so it
                 // adds to total but not to ret.
-                tmp = (UInt32)(l * (UInt32)(count));
+                tmp = l * count;
                 total += (int)l;
                 count++;
                 ret ^= (tmp);
                 i--;
             }
-            l = (UInt32)(count * 0x8000000);
             // Bits are packed as count<<27, total<<15, ret<<3 and plus. These fields overlap when
             // their values grow large, because they are ORed together.
-            UInt32 r = l | (UInt32)(total << 0xF) | (ret << 3) | plus;
+            UInt32 r = (count << 27) | (UInt32)(total << 15) | (ret << 3) | plus;
             return UIntToByteArray(r);
         }
     }

@@ -72,10 +72,8 @@ namespace GarvoVo.RaltaLor.CDHashes
             Int32 i = 0;
             Int32 tmp2 = 0;
             UInt32 ret = 0;
-            UInt32 l, j;
+            UInt32 l;
             UInt32 plus = 0, len;
-            UInt32 n, o;
-            UInt32 p = 0;
             UInt32 lengthSum = 0;
             UInt32 xorSum = 0;
 
@@ -145,16 +143,9 @@ namespace GarvoVo.RaltaLor.CDHashes
                 l &= 0xFF;
                 // lengthSum adds up each character times its position. xorSum xors each character
                 // times the number of characters hashed before it.
-                j = l * len;
-                p = l * A;
-                n = lengthSum;
-                o = xorSum;
-                n += j;
-                j = p;
-                o ^= j;
-                lengthSum = n;
+                lengthSum += l * len;
+                xorSum ^= l * A;
                 A++;
-                xorSum = o;
                 i--;
                 len--;
             }

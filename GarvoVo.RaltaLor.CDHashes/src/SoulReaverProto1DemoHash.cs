@@ -42,18 +42,15 @@ namespace GarvoVo.RaltaLor.CDHashes
                     tmp2_ = (currentChar & 0xFFFFFFDF);
                 }
                 tmp = (tmp2_) & 0xFF;
-                UInt32 tmp5 = (UInt32)((Int32)tmp * (Int32)count);
+                tmp4 ^= tmp * count;
                 tmp3 += tmp;
                 count++;
-                UInt32 tmp6 = tmp5;
-                tmp4 ^= (tmp6);
             }
 
             // count is placed at bit 24 and the sum at bit 12, and the xor is ORed in without any
             // shift; overflowing fields overlap.
-            tmp = (UInt32)(count << 24);
-            UInt32 tmp7 = (UInt32)(tmp3 << 12);
-            tmp |= tmp7;
+            tmp = count << 24;
+            tmp |= tmp3 << 12;
             tmp |= tmp4;
             return UIntToByteArray(tmp);
         }
