@@ -20,8 +20,7 @@ namespace GarvoVo.RaltaLor.CDHashes
         /// <returns>An array of bytes corresponding to Blood Omen's checksum.</returns>
         public override byte[] GetHashBytes(string input, bool hashRawText)
         {
-            string input2 = input;
-            char[] chars_array = input2.ToCharArray();
+            char[] chars_array = input.ToCharArray();
             UInt32 ret = 0;
             // Padding with '\0' brings the length up to a multiple of 4. For example, a
             // 5-character input becomes 8.

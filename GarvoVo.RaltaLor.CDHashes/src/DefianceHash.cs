@@ -20,8 +20,7 @@ namespace GarvoVo.RaltaLor.CDHashes
         /// <returns>An array of bytes corresponding to Defiance's checksum.</returns>
         public override byte[] GetHashBytes(string input, bool hashRawText)
         {
-            string input2 = input;
-            char[] chars = input2.ToLower().ToCharArray();
+            char[] chars = input.ToLower().ToCharArray();
             UInt32 ret = 0;
             UInt32 tmp;
             UInt32 crc = UInt32.MaxValue;

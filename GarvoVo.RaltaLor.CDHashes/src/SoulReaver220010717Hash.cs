@@ -26,7 +26,6 @@ namespace GarvoVo.RaltaLor.CDHashes
             // extensions and raw text count as "drm", index 0.
             int index_in_extensions = -1; // extension to append
 
-            string input2 = input;
             if (hashRawText)
             {
                 // Do not modify raw input
@@ -34,7 +33,7 @@ namespace GarvoVo.RaltaLor.CDHashes
             }
             else // hash a path
             {
-                string ext = input2.Contains(".") ? input2.Substring(input2.LastIndexOf('.') + 1).ToLower() : "";
+                string ext = input.Contains(".") ? input.Substring(input.LastIndexOf('.') + 1).ToLower() : "";
                 int i = 0;
                 string[] extensions = new string[] {
                     "drm", "vrm", "raw", "mus", "sam",
@@ -55,10 +54,10 @@ namespace GarvoVo.RaltaLor.CDHashes
                 {
                     // A recognised extension, dot included, is removed before hashing; an unknown
                     // one stays in the text that gets hashed.
-                    input2 = input2.Substring(0, input2.LastIndexOf('.'));
+                    input = input.Substring(0, input.LastIndexOf('.'));
                 }
             }
-            input_chars = input2.ToCharArray();
+            input_chars = input.ToCharArray();
             tmp_shift_bits = 0;
             tmp_current_char = 0;
             tmp_current_char_shift = 0;

@@ -19,10 +19,9 @@ namespace GarvoVo.RaltaLor.CDHashes {
         public override byte[] GetHashBytes(string input, bool hashRawText) {
             UInt32 a, tmp2, tmp10, State = 0, CurrentIteration = 0, Signature = 0, total = 0, ret;
 
-            string input2 = input;
-            UInt32 len = (UInt32)(input2.Length);
+            UInt32 len = (UInt32)(input.Length);
             Int32 i = (Int32)len - 1;
-            Int32 offs = input2.IndexOf('.', 0);
+            Int32 offs = input.IndexOf('.', 0);
 
             // Only a dot at index 0 skips this block; a name with no dot (offs = -1) still enters
             // it.
@@ -45,7 +44,7 @@ namespace GarvoVo.RaltaLor.CDHashes {
                 {
                     // The match is a case-insensitive suffix test, so the dot itself is never
                     // checked.
-                    if (input2.EndsWith(Extensions[extensionIndex], StringComparison.InvariantCultureIgnoreCase))
+                    if (input.EndsWith(Extensions[extensionIndex], StringComparison.InvariantCultureIgnoreCase))
                     {
                         State = extensionIndex;
                         break;
@@ -67,9 +66,9 @@ namespace GarvoVo.RaltaLor.CDHashes {
                 tmp2 = 0;
                 // If the starting character is a backslash, no characters are hashed, and only
                 // State survives in the packed result.
-                if (input2[i] != 0x5C) // ascii '\'
+                if (input[i] != 0x5C) // ascii '\'
                 {
-                    a = input2[i];
+                    a = input[i];
                     while (true)
                     {
                         if (a - 0x61 < 26)
@@ -92,12 +91,12 @@ namespace GarvoVo.RaltaLor.CDHashes {
                             tmp2 = 1;
                             break;
                         }
-                        if (input2[i] == 0x5C)
+                        if (input[i] == 0x5C)
                         {
                             tmp2 = total << 0xF;
                             break;
                         }
-                        a = input2[i];
+                        a = input[i];
                     }
                 }
                 ret = (CurrentIteration << 27) | tmp2 | (Signature << 3) | State;

@@ -20,7 +20,6 @@ namespace GarvoVo.RaltaLor.CDHashes
         /// <returns>An array of bytes corresponding to Soul Reaver Alpha's checksum.</returns>
         public override byte[] GetHashBytes(string input, bool hashRawText)
         {
-            string input2 = input;
             UInt32 count = 0;
             int i = 0;
             int total = 0;
@@ -31,11 +30,11 @@ namespace GarvoVo.RaltaLor.CDHashes
             // characters, meaning the dot and the three letters.
             if (hashRawText)
             {
-                i = input2.Length - 1;
+                i = input.Length - 1;
             }
             else
             {
-                string ext = input2.Contains(".") ? input2.Substring(input2.LastIndexOf('.') + 1).ToLower() : "";
+                string ext = input.Contains(".") ? input.Substring(input.LastIndexOf('.') + 1).ToLower() : "";
                 string[] extensions = { "drm", "crm", "tim", "smp", "snd", "smf", "snf" };
                 for (i = 0; i < extensions.Length; i++)
                 {
@@ -51,17 +50,17 @@ namespace GarvoVo.RaltaLor.CDHashes
                 // whole string is hashed.
                 if (i < 7)
                 {
-                    i = input2.Length - 5;
+                    i = input.Length - 5;
                 }
                 else
                 {
-                    i = input2.Length - 1;
+                    i = input.Length - 1;
                 }
             }
 
             while (i >= 0)
             {
-                l = input2[i];
+                l = input[i];
                 // Lowercase ASCII letters are folded to uppercase by clearing bit 5.
                 if (l >= 0x61 && l <= 0x7A)
                 {

@@ -67,7 +67,6 @@ namespace GarvoVo.RaltaLor.CDHashes
         /// <returns>An array of bytes corresponding to Soul Reaver Dreamcast's checksum.</returns>
         public override byte[] GetHashBytes(string input, bool hashRawText)
         {
-            string input2 = input;
             UInt32 A = 0;
             Int32 i = 0;
             Int32 tmp2 = 0;
@@ -79,19 +78,19 @@ namespace GarvoVo.RaltaLor.CDHashes
 
             if (hashRawText)
             {
-                i = input2.Length - 1;
+                i = input.Length - 1;
             }
             else
             {
                 // A leading "\kain2\" prefix is dropped before hashing, without regard to case.
-                if (input2.Length >= 7 && input2.Substring(0, 7).ToLower() == @"\kain2\")
+                if (input.Length >= 7 && input.Substring(0, 7).ToLower() == @"\kain2\")
                 {
-                    input2 = input2.Substring(7);
+                    input = input.Substring(7);
                 }
 
-                if (input2.Contains("."))
+                if (input.Contains("."))
                 {
-                    string ext = input2.Substring(input2.LastIndexOf('.') + 1).ToLower();
+                    string ext = input.Substring(input.LastIndexOf('.') + 1).ToLower();
                     string[] extensions = { "pcm", "crm", "tim", "pmp", "pnd", "pmf", "pnf" };
                     for (i = 0; i < extensions.Length; i++)
                     {
@@ -105,16 +104,16 @@ namespace GarvoVo.RaltaLor.CDHashes
                     // name with no dot, hashes the whole string.
                     if (i < 7)
                     {
-                        i = input2.Length - 5;
+                        i = input.Length - 5;
                     }
                     else
                     {
-                        i = input2.Length - 1;
+                        i = input.Length - 1;
                     }
                 }
                 else
                 {
-                    i = input2.Length - 1;
+                    i = input.Length - 1;
                 }
             }
             // len starts at the index of the last hashed character and counts down with i, so each
@@ -122,7 +121,7 @@ namespace GarvoVo.RaltaLor.CDHashes
             len = (UInt32)(i);
             while (i >= 0)
             {
-                tmp2 = input2[i];
+                tmp2 = input[i];
                 l = (UInt32)tmp2;
 
                 if (tmp2 >= 0x61 && tmp2 <= 122)

@@ -20,17 +20,16 @@ namespace GarvoVo.RaltaLor.CDHashes
         /// <returns>An array of bytes corresponding to Soul Reaver's checksum.</returns>
         public override byte[] GetHashBytes(string input, bool hashRawText)
         {
-            string input2 = input;
             UInt32 count = 0, tmp;
             int i = 0, total = 0, plus = 0;
             UInt32 ret = 0;
             if (hashRawText)
             {
-                i = input2.Length - 1;
+                i = input.Length - 1;
             }
             else
             {
-                string ext = input2.Contains(".") ? input2.Substring(input2.LastIndexOf('.') + 1).ToLower() : "";
+                string ext = input.Contains(".") ? input.Substring(input.LastIndexOf('.') + 1).ToLower() : "";
                 // Both "drm" and "pcm" map to index 0, so the two extensions give the same low
                 // bits.
                 System.Collections.Hashtable ext_ht = new System.Collections.Hashtable();
@@ -63,17 +62,17 @@ namespace GarvoVo.RaltaLor.CDHashes
                 }
                 if (i < 7)
                 {
-                    i = input2.Length - 5;
+                    i = input.Length - 5;
                 }
                 else
                 {
-                    i = input2.Length - 1;
+                    i = input.Length - 1;
                 }
             }
 
             while (i >= 0)
             {
-                Int32 l = (Int32)input2[i];
+                Int32 l = (Int32)input[i];
                 if (l >= 0x61 && l <= 0x7A)
                 {
                     l &= 0xDF;
