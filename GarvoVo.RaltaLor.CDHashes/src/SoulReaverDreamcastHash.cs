@@ -67,9 +67,9 @@ namespace GarvoVo.RaltaLor.CDHashes
         /// <returns>An array of bytes corresponding to Soul Reaver Dreamcast's checksum.</returns>
         public override byte[] GetHashBytes(string input, bool hashRawText)
         {
-            UInt32 A = 0;
+            UInt32 count = 0;
             Int32 i = 0;
-            Int32 tmp2 = 0;
+            Int32 character = 0;
             UInt32 ret = 0;
             UInt32 l;
             UInt32 plus = 0, len;
@@ -121,17 +121,17 @@ namespace GarvoVo.RaltaLor.CDHashes
             len = (UInt32)(i);
             while (i >= 0)
             {
-                tmp2 = input[i];
-                l = (UInt32)tmp2;
+                character = input[i];
+                l = (UInt32)character;
 
-                if (tmp2 >= 0x61 && tmp2 <= 122)
+                if (character >= 0x61 && character <= 122)
                 {
-                    l = (UInt32)(tmp2 & 0xFFFFFFDF);
+                    l = (UInt32)(character & 0xFFFFFFDF);
                 }
 
-                // Backslashes are skipped entirely. They add nothing to A and do not advance the
+                // Backslashes are skipped entirely. They add nothing to count and do not advance the
                 // weights, but len still decrements.
-                if (tmp2 == 0x5C)
+                if (character == 0x5C)
                 {
                     i--;
                     len--;
@@ -143,14 +143,14 @@ namespace GarvoVo.RaltaLor.CDHashes
                 // lengthSum adds up each character times its position. xorSum xors each character
                 // times the number of characters hashed before it.
                 lengthSum += l * len;
-                xorSum ^= l * A;
-                A++;
+                xorSum ^= l * count;
+                count++;
                 i--;
                 len--;
             }
             // Packing works like the other Soul Reaver variants: count<<27, sum<<15, xor<<3, then
             // the extension index.
-            ret = sh4shld(27u, A);
+            ret = sh4shld(27u, count);
             ret |= sh4shld(15u, lengthSum);
             ret |= xorSum << 3;
             ret |= plus;

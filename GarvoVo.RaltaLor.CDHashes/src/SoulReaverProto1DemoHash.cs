@@ -23,35 +23,35 @@ namespace GarvoVo.RaltaLor.CDHashes
         {
             int i = 0;
             UInt32 tmp;
-            UInt32 tmp3 = 0;
-            UInt32 tmp4 = 0;
+            UInt32 total = 0;
+            UInt32 xorSum = 0;
             UInt32 count = 0;
             // Non-ASCII characters are encoded as '?'. All characters are hashed, with no handling
             // for extensions or backslashes.
-            byte[] characters = System.Text.Encoding.ASCII.GetBytes(input);
+            byte[] characters = Encoding.ASCII.GetBytes(input);
 
             for (i = 0; i < characters.Length; i++)
             {
-                UInt32 currentChar = (UInt32)characters[i];
+                UInt32 currentChar = characters[i];
                 // Adding 0xFF9F modulo 0x10000 subtracts 'a', so tmp < 26 holds only for lowercase
                 // letters, which are then folded to uppercase.
                 tmp = (currentChar + 0xFF9F) & 0xFFFF;
-                UInt32 tmp2_ = currentChar;
+                UInt32 upperChar = currentChar;
                 if (tmp < 26)
                 {
-                    tmp2_ = (currentChar & 0xFFFFFFDF);
+                    upperChar = (currentChar & 0xFFFFFFDF);
                 }
-                tmp = (tmp2_) & 0xFF;
-                tmp4 ^= tmp * count;
-                tmp3 += tmp;
+                tmp = upperChar & 0xFF;
+                xorSum ^= tmp * count;
+                total += tmp;
                 count++;
             }
 
             // count is placed at bit 24 and the sum at bit 12, and the xor is ORed in without any
             // shift; overflowing fields overlap.
             tmp = count << 24;
-            tmp |= tmp3 << 12;
-            tmp |= tmp4;
+            tmp |= total << 12;
+            tmp |= xorSum;
             return UIntToByteArray(tmp);
         }
     }
