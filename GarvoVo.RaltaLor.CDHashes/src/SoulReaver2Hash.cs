@@ -21,7 +21,7 @@ namespace GarvoVo.RaltaLor.CDHashes
         public override byte[] GetHashBytes(string input, bool hashRawText)
         {
             char[] input_chars, output_chars;
-            UInt32 tmp_shift_bits, tmp_current_char, tmp_current_char_shift, crc_array, append, output_crc, crc_shift_one;
+            UInt32 tmp_shift_bits, tmp_current_char, more_lanes, crc_array, append, output_crc, lane;
             // The extension index (0 to 7) ends up in the low bits of the result; unknown
             // extensions and raw text count as "drm", index 0.
             int index_in_extensions = -1; // extension to append
@@ -60,8 +60,8 @@ namespace GarvoVo.RaltaLor.CDHashes
             input_chars = input.ToCharArray();
             tmp_shift_bits = 0;
             tmp_current_char = 0;
-            tmp_current_char_shift = 0;
-            crc_shift_one = 0;
+            more_lanes = 0;
+            lane = 0;
             crc_array = 0;
             append = (UInt32)index_in_extensions;
             output_crc = 0;
@@ -83,22 +83,22 @@ namespace GarvoVo.RaltaLor.CDHashes
                 }
                 // The shift works out to 7*k+3 for k from 0 to 3, giving 3, 10, 17 and 24. After
                 // four characters the lanes wrap and are xored over the earlier ones.
-                tmp_shift_bits = (UInt32)((crc_shift_one << 3) - crc_shift_one) + 3;
+                tmp_shift_bits = (UInt32)((lane << 3) - lane) + 3;
                 tmp_current_char = (UInt32)(tmp_current_char - 26);
-                crc_shift_one++;
+                lane++;
                 tmp_current_char <<= (int)tmp_shift_bits;
-                if (crc_shift_one < 4)
+                if (lane < 4)
                 {
-                    tmp_current_char_shift = 1;
+                    more_lanes = 1;
                 }
                 else
                 {
-                    tmp_current_char_shift = 0;
+                    more_lanes = 0;
                 }
                 crc_array ^= (tmp_current_char);
-                if (tmp_current_char_shift == 0)
+                if (more_lanes == 0)
                 {
-                    crc_shift_one = 0;
+                    lane = 0;
                 }
             }
             output_crc = append | crc_array;
