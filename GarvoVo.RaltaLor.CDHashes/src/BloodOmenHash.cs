@@ -24,7 +24,7 @@ namespace GarvoVo.RaltaLor.CDHashes
             UInt32 ret = 0;
             // Padding with '\0' brings the length up to a multiple of 4. For example, a
             // 5-character input becomes 8.
-            int skew = (int)(chars_array.Length % 4);
+            int skew = chars_array.Length % 4;
 
             if (skew > 0)
             {

@@ -72,7 +72,7 @@ namespace GarvoVo.RaltaLor.CDHashes
 
             while (i >= 0)
             {
-                Int32 l = (Int32)input[i];
+                Int32 l = input[i];
                 if (l >= 0x61 && l <= 0x7A)
                 {
                     l &= 0xDF;
@@ -87,9 +87,9 @@ namespace GarvoVo.RaltaLor.CDHashes
                 l += 230;
                 l &= 255;
                 tmp = (UInt32)(l * count);
-                total += (int)l;
+                total += l;
                 count++;
-                ret ^= (tmp);
+                ret ^= tmp;
                 i--;
             }
 
